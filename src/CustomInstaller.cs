@@ -64,9 +64,10 @@ namespace CustomInstaller
 
             if(path != null)
             {
-                // Both values are quoted so paths with spaces stay one argument; a null arg passes
-                // an empty string, starting the tool with no file.
-                System.Diagnostics.Process.Start(String.Format("\"{0}\"",path), arg == null ? "" : String.Format("\"{0}\"",arg));
+                // Process.Start keeps the file name whole as it is; the argument is quoted so a path
+                // with spaces stays one argument, and a null arg passes an empty string, starting the
+                // tool with no file.
+                System.Diagnostics.Process.Start(path, arg == null ? "" : String.Format("\"{0}\"",arg));
             }
             else
             {
