@@ -61,6 +61,7 @@ namespace CustomInstaller
             // OpenSubKey opens the key read-only and returns null when it is absent, so a missing
             // tool shows the message below instead of throwing.
             string path = key == null ? null : key.GetValue("") as string;
+            if(key != null) key.Close();
 
             if(path != null)
             {
